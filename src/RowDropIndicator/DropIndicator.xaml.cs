@@ -1,0 +1,15 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Ink;
+using System.Windows.Media.Animation;
+
+namespace RowDragDrop_SL
+{
+    public partial class DropIndicator : UserControl
+    {
+        public DropIndicator()
+        {
+            this.InitializeComponent();
+        }
+    }
+}
