@@ -1,9 +1,7 @@
 using System.Linq.Expressions;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
 using System.Windows.Media;
-using System.Windows.Media.Animation;
 
 namespace RowDragDrop_SL
 {
@@ -12,6 +10,19 @@ namespace RowDragDrop_SL
         public static TParent GetVisualParent<TParent>(this DependencyObject dependencyObject) where TParent : DependencyObject
         {
             return GetVisualParent<TParent>(dependencyObject, false);
+        }
+        public static TParent GetVisualParent<TParent>(this DependencyObject dependencyObject, bool includeSelf) where TParent : DependencyObject
+        {
+
+            DependencyObject currentParent = dependencyObject;
+
+            if (dependencyObject != null && !includeSelf)
+                currentParent = VisualTreeHelper.GetParent(dependencyObject);
+
+            while ((currentParent != null) && !(currentParent is TParent))
+                currentParent = VisualTreeHelper.GetParent(currentParent);
+
+            return (TParent)currentParent;
         }
         public static TParent GetVisualParent<TParent, TRestriction>(this DependencyObject dependencyObject) where TParent : DependencyObject
         {
