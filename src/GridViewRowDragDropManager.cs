@@ -129,8 +129,7 @@ namespace RowDragDrop
 
         private int GetNewIndex(GridViewRow row, int oldIndex, int reorderOffset)
         {
-            RadItemsControl itemsControl = gridView.ItemsControl;
-            int hoverIndex = (itemsControl as BaseItemsControl).Records.IndexOf(row.Record);
+            int hoverIndex = GetRowIndex(row);
 
             int indexSign = Math.Sign(hoverIndex - oldIndex);
 
