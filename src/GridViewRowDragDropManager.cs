@@ -74,14 +74,13 @@ namespace RowDragDrop
             gridView.CaptureMouse();
         }
 
-        private GridViewRow GetRowFromHitTest(UIElement subTree, Point intesectionPoint)
+        private GridViewRow GetRowFromHitTest(UIElement subTree, Point intersectionPoint)
         {
-            GridViewRow findedRow = VisualTreeHelper
-                        .FindElementsInHostCoordinates(intesectionPoint, subTree)
+            return VisualTreeHelper
+                        .FindElementsInHostCoordinates(intersectionPoint, subTree)
                         .Where(element => element is GridViewRow)
                         .FirstOrDefault()
                         as GridViewRow;
-            return findedRow;
         }
 
         private void ParentControl_MouseMove(object sender, MouseEventArgs e)
