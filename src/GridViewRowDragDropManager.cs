@@ -163,9 +163,9 @@ namespace RowDragDrop
 
             double verticalOffset = hoverRow.ActualHeight * reorderingOffset;
 
-            Point pointOnGridView = new Point(0, verticalOffset);
+            Point pointOnRow = new Point(0, verticalOffset);
             GeneralTransform transform = hoverRow.TransformToVisual(adornerPanel);
-            Point adornerPosition = transform.Transform(pointOnGridView);
+            Point adornerPosition = transform.Transform(pointOnRow);
 
             double verticalDifferenceBetweenIndicatorAndParent = dropIndicator.RenderSize.Height / 2;
             Canvas.SetTop(dropIndicator, adornerPosition.Y - verticalDifferenceBetweenIndicatorAndParent);
